@@ -27,11 +27,11 @@ public class MeshMorpher : MonoBehaviour
     }
 
     private void Update() {
-        // Morphs V0 to V1 over 2.5 s, then V1 to V2 over the next 2.5 s. At 3.75 s the blend is V1
-        // to V2 at 0.5. At least three children are needed.
-        if (Time.time > 5.0) {
+        // Morphs V0 to V1 over the level's first 2.5 s, then V1 to V2 over the next 2.5 s. At 3.75 s
+        // the blend is V1 to V2 at 0.5. At least three children are needed.
+        if (Time.timeSinceLevelLoad > 5.0) {
             enabled = false;
-        } else if (Time.time > 2.5) {
+        } else if (Time.timeSinceLevelLoad > 2.5) {
             LerpMesh (_targetMeshes [1], _targetMeshes [2], (Time.timeSinceLevelLoad - 2.5f) / 2.5f);
         } else {
             LerpMesh (_targetMeshes [0], _targetMeshes [1], Time.timeSinceLevelLoad / 2.5f);

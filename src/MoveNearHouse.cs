@@ -267,7 +267,7 @@ public class MoveNearHouse: CurrentSceneSaver
 								}
 								else
 								{
-									col.a = Mathf.Lerp( 0.0f, 1.0f, _cutscene_LastFadeTime );
+									col.a = Mathf.Lerp( 0.0f, 1.0f, _cutscene_LastFadeTime / _cutsceneFadeTime );
 									_cutSceneFade.color = col;
 									
 									// Restores the saved poses while the screen is opaque, before

@@ -243,11 +243,7 @@ public class MoveNearHouseAutist : CurrentSceneSaver
 									}
 									else
 									{
-										// The timer is used unscaled here, so this fade-in takes
-										// one second whatever _cutsceneFadeTime is. The restore
-										// below fires near _cutsceneFadeTime, which may be before
-										// alpha reaches 1.
-										lerpedColor.a = Mathf.Lerp(0f, 1f, _cutscene_LastFadeTime);
+										lerpedColor.a = Mathf.Lerp(0f, 1f, _cutscene_LastFadeTime / _cutsceneFadeTime);
 										_cutSceneFade.color = lerpedColor;
 										// Because of the deltaTime look-ahead, this restore can
 										// run on several frames before _cutscene_LastFade is set.

@@ -87,7 +87,7 @@ public class WorldState : MonoBehaviour {
 		}
 	}
 
-    void Start() {
+    void OnLevelWasLoaded() {
 		if (_stringToLoad != null) {
 			// Applies the scene-specific part of a save once the loaded scene's saver exists.
 			CurrentSceneSaver.get.Load(_stringToLoad);
