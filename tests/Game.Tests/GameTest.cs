@@ -101,6 +101,10 @@ public abstract class GameTest : IDisposable {
 		Scenes.Make("__CutSceneFade", null, Vector3.zero).AddComponent<GUITexture>();
 		Scenes.Make("__Feedback", null, new Vector3(0.5f, 0.5f, 0)).AddComponent<GUIText>();
 		Scenes.Make("__FeedbackWallpaper", null, Vector3.zero).AddComponent<GUITexture>().enabled = false;
+		GameObject mailbox = Scenes.Make("Mailbox", null, new Vector3(2, 0, -7));
+		mailbox.AddComponent<BoxCollider>();
+		Scenes.Make("Box", mailbox.transform, Vector3.zero).AddComponent<Renderer>();
+		mailbox.AddComponent<KillMeOnSunday>();
 		return fakteur;
 	}
 
