@@ -7,7 +7,7 @@ public static class Player {
 	public const float Frame = 1f / 30f;
 
 	public static void Run (float seconds) {
-		for (float t = 0; t < seconds; t += Frame) {
+		for (int frames = (int)(seconds / Frame + 0.5f); frames > 0; --frames) {
 			Host.Step(Frame);
 		}
 	}

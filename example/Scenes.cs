@@ -123,13 +123,13 @@ public static class Scenes {
 		cam.AddComponent<OpenWorldCamera>().avatar = avatar.transform;
 
 		Mountains mountains = new GameObject("Mountains").AddComponent<Mountains>();
-		GameObject mountain = Make("Mountain", null, new Vector3(0, -100, 0));
+		GameObject mountain = Make("Mountain", null, Vector3.zero);
 		mountain.AddComponent<Renderer>();
 		Clips(mountain, "Unfold");
 		mountains.prefabs = new GameObject[] { mountain };
 		mountains.viewer = cam.transform;
 
-		Butterfly butterfly = Make("Butterfly", null, new Vector3(2, 1, 30)).AddComponent<Butterfly>();
+		Butterfly butterfly = Make("Butterfly", null, new Vector3(30, 1, -30)).AddComponent<Butterfly>();
 		butterfly.avatar = avatar.transform;
 		butterfly.anim = Clips(butterfly.gameObject, "Fly");
 
