@@ -67,7 +67,7 @@ public static class Scenes {
 		go.AddComponent<PostIt>().function = function;
 	}
 
-	static void Screen (Transform parent, string name, string text) {
+	static void ScreenCamera (Transform parent, string name, string text) {
 		GameObject go = Make(name, parent, Vector3.zero);
 		go.AddComponent<Camera>();
 		go.AddComponent<DisableCameraASAP>();
@@ -80,10 +80,10 @@ public static class Scenes {
 		GameObject cam = Make("CameraMenuIngame", null, new Vector3(0, 0, -10));
 		cam.AddComponent<Camera>();
 		for (int i = 1; i <= 3; ++i) {
-			Screen(cam.transform, "CameraProfil" + i, "TextDay");
+			ScreenCamera(cam.transform, "CameraProfil" + i, "TextDay");
 		}
 		foreach (string v in new string[] { "Music", "Fx", "Amb" }) {
-			Screen(cam.transform, "CameraVolume" + v, "TextVolume");
+			ScreenCamera(cam.transform, "CameraVolume" + v, "TextVolume");
 		}
 
 		Transform start = Make("StartScreenPack", null, startScreen ? Vector3.zero : new Vector3(0, 10, 0)).transform;

@@ -89,7 +89,7 @@ public abstract class GameTest : IDisposable {
 		Scenes.MenuRig(false);
 		GameObject fakteur = Scenes.Make("__Fakteur", null, new Vector3(0, 0, -6));
 		Scenes.Clips(fakteur, "Stand", "Move", "Stop", "GiveRight", "GiveRightStand");
-		fakteur.AddComponent<ScreenFader>().enabled = false;
+		fakteur.AddComponent<ScreenFader>();
 		GameObject cam = Scenes.Make("__Camera", null, Vector3.zero);
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();

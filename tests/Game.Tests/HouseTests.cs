@@ -24,7 +24,9 @@ public class HouseTests : GameTest {
 		MoveNearHouse mover = Find<MoveNearHouse>("/__Fakteur");
 		Assert.Equal(new Vector3(0, 8, -8), Cam.position);
 		Assert.False(mover.enabled);
+		Assert.True(Fade > 0.9f);
 		Player.Run(5f);
+		Assert.Equal(0, Fade);
 		Assert.True(Vector3.Distance(new Vector3(0, 5, 6.5f), Cam.position) < 0.2f);
 		Assert.True(Vector3.Angle(Cam.forward, new Vector3(0, 1, -0.5f) - Cam.position) < 2f);
 		Player.Run(5.5f);
@@ -35,6 +37,13 @@ public class HouseTests : GameTest {
 		Assert.Contains("Diane.bnk", AkSoundEngine.LoadedBanks);
 		Assert.True(Order("Play_Jingle_Normal") < Order("Play_Diane_Music_Normal"));
 		Assert.True(Posted("Play_Diane_Amb"));
+
+		// The camera then turns a little after the mouse.
+		Vector3 rest = Cam.forward;
+		Host.mousePosition = new Vector3(Host.screenWidth, Host.screenHeight / 2, 0);
+		Player.Run(2f);
+		Assert.True(Vector3.Angle(rest, Cam.forward) > 5f);
+		Assert.True(Vector3.Cross(rest, Cam.forward).y > 0);
 	}
 
 	[Theory]
