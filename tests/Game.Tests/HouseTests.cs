@@ -30,6 +30,7 @@ public class HouseTests : GameTest {
 		Assert.True(Vector3.Distance(new Vector3(0, 5, 6.5f), Cam.position) < 0.2f);
 		Assert.True(Vector3.Angle(Cam.forward, new Vector3(0, 1, -0.5f) - Cam.position) < 2f);
 		Player.Run(5.5f);
+		Assert.True(Vector3.Distance(new Vector3(0, 2, -5), Cam.position) < 0.2f);
 		Assert.Equal(Rider, Cam.parent);
 		Assert.True(mover.enabled);
 		Assert.True(Find<CameraLookAround>("__Camera").enabled);
@@ -88,6 +89,10 @@ public class HouseTests : GameTest {
 		Player.Run(1f);
 		Host.Release(KeyCode.LeftArrow);
 		Assert.Equal(-8 * Mathf.PI, Vector3.Angle(Vector3.forward, Rider.forward) * System.Math.Sign(Rider.forward.x), 0);
+		Host.Hold(KeyCode.RightArrow);
+		Player.Run(1f);
+		Host.Release(KeyCode.RightArrow);
+		Assert.Equal(0f, Vector3.Angle(Vector3.forward, Rider.forward), 0);
 		Player.Press(KeyCode.Space);
 		Assert.True(Posted("Play_Velo_Sonnette"));
 	}
