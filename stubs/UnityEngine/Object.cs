@@ -1,7 +1,6 @@
 // Stand-in for the game engine's object model (Unity 4 API): objects, game objects, components and scripts.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -75,12 +74,9 @@ namespace UnityEngine {
 
 		public T AddComponent<T> () where T : Component { return (T)AddComponent(typeof(T)); }
 
+		// A built-in component by its class name.
 		public Component AddComponent (string className) {
-			Type t = typeof(GameObject).Assembly.GetType("UnityEngine." + className);
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
-				t = t ?? a.GetType(className);
-			}
-			return AddComponent(t);
+			return AddComponent(typeof(GameObject).Assembly.GetType("UnityEngine." + className));
 		}
 
 		public Component AddComponent (Type type) {
@@ -170,7 +166,6 @@ namespace UnityEngine {
 		public T GetComponent<T> () where T : Component { return _gameObject.GetComponent<T>(); }
 		public T GetComponentInChildren<T> () where T : Component { return _gameObject.GetComponentInChildren<T>(); }
 		public void SendMessage (string methodName) { _gameObject.SendMessage(methodName); }
-		public void SendMessage (string methodName, object value) { _gameObject.SendMessage(methodName, value); }
 
 		// Lets a copy made by Instantiate drop what it must not share with its original.
 		internal virtual void OnCloned () {}
