@@ -234,8 +234,8 @@ public class Flexagon : CurrentSceneSaver {
 				return;
 			}
 		}
-		WorldState.get.Save();
 		_currentLetter = 1;
+		WorldState.get.Save();
 		UpdateText();
 	}
 

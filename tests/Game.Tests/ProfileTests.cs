@@ -8,11 +8,11 @@ public class ProfileTests : GameTest {
 	[Fact]
 	public void ProfileSavedAtTheDeskLoadsBackFromTheMenuWithTheDesksOwnState () {
 		Start("Desk", 1);
-		Pick();
 		Fold();
-		World.Save();
+		// Moving on to Jean saves the desk with his first letter.
+		Pick();
 		string saved = File.ReadAllText(ProfilePath);
-		Assert.StartsWith("1\n1011000010000000000000000000\n1\n3 0 1 2 -1 \n12\n", saved);
+		Assert.StartsWith("1\n1011000020000000000000000000\n1\n3 0 1 2 -1 \n11\n", saved);
 
 		World.currentDay = 4;
 		World.NoteChoiceFromDesk(NPC.FRANCOIS, 3);
@@ -23,7 +23,7 @@ public class ProfileTests : GameTest {
 		Host.Step(Frame);
 
 		Assert.Equal("Desk", Application.loadedLevelName);
-		Assert.Equal(Flexagon.FormatString(TextReader.Jean.GetLetter(1, 2), 25), Letter);
+		Assert.Equal(Flexagon.FormatString(TextReader.Jean.GetLetter(1, 1), 25), Letter);
 		// The desk saves again on start: day, choices, scene, world data and its own state came back.
 		Assert.Equal(saved, File.ReadAllText(ProfilePath));
 	}
