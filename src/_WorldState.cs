@@ -152,6 +152,7 @@ public class WorldState : MonoBehaviour {
 		try {
 			sr = new StreamReader(filePath);
 		} catch {
+			data = new WorldStateData ();
 			Application.LoadLevel ("OpenWorld");
 			return;
 		}

@@ -220,5 +220,17 @@ public class OpenWorldTests : GameTest {
 		Player.Run(6f);
 		Assert.Equal("Menu", Application.loadedLevelName);
 		Assert.True(GameObject.Find("ecranFin").guiTexture.enabled);
+
+		// A new game in the freed slot starts a new round.
+		Host.Release(KeyCode.UpArrow);
+		Player.Run(15.1f);
+		Player.Press(KeyCode.Space);
+		Player.ClickMenu("/StartScreenPack/Jouer");
+		Player.ClickMenu("/ChooseProfilePack/Profil1");
+		for (int page = 0; page < 3; ++page) {
+			Player.Press(KeyCode.Space);
+		}
+		Assert.Equal(new object[] { "OpenWorld", 0, 0 }, new object[] { Application.loadedLevelName, World.currentDay, World.data.nextHouseIndex });
+		Assert.NotNull(GameObject.Find("House" + OpenWorldManager.Instance.houses[World.data.housesOrder[0]].sceneName + "(Clone)"));
 	}
 }
