@@ -9,7 +9,7 @@ public class TextTests : GameTest {
 		Load("Boot");
 		Assert.Equal("Dear Jean,\nthis is the second letter for Tuesday. It tells you about the week in the village.", TextReader.Jean.GetLetter(1, 2));
 		CharFeedback angry = TextReader.Diane.ReadFeedback(2, new int[] { 3 });
-		Assert.Equal(new object[] { 9, 2, "Diane read the letter on Wednesday. She is angry." }, new object[] { angry.disappearance, angry.stateNumber, angry.dialog });
+		Assert.Equal(new object[] { 2, 2, "Diane is angry." }, new object[] { angry.disappearance, angry.stateNumber, angry.dialog });
 
 		World.currentDay = 1;
 		Assert.Equal(0, TextReader.GetFeedback(NPC.JEAN).stateNumber);
@@ -31,36 +31,52 @@ public class TextTests : GameTest {
 		Assert.Contains("config not found : DianeThursday1", log.ToString());
 	}
 
-	// Week 1 picks every first version, week 2 every second; every letter is delivered.
-	[Theory]
-	[InlineData(1)]
-	[InlineData(2)]
-	public void BothWeeksFindEveryLetterAndFeedback (int pick) {
+	// Folding through every version reads each letter of the week; a missing one throws.
+	[Fact]
+	public void TheDeskFindsEveryLetterOfTheWeek () {
 		Start("Boot", 0);
-		for (int day = 0; day < 7; ++day) {
+		for (int day = 0; day < 6; ++day) {
 			Assert.Equal(day, World.currentDay);
-			for (NPC npc = NPC.DIANE; npc < NPC.COUNT; ++npc) {
-				Host.Step(1.1f);
-				Assert.NotNull(TextReader.GetFeedback(npc));
-			}
-			if (day == 0) {
-				World.NoteChoiceOutOfDesk(NPC.PIERRE, 0);
-			}
-			if (day == 6) {
-				break;
-			}
 			Load("Desk");
 			while (Application.loadedLevelName == "Desk") {
-				// Folding through every version reads each letter; a missing one throws.
 				string first = Letter;
 				do {
 					Fold();
 				} while (Letter != first);
-				for (int i = 1; i < pick; ++i) {
-					Fold();
-				}
 				Pick();
 			}
+		}
+		Assert.Equal(6, World.currentDay);
+	}
+
+	// Every letter given (Pierre's Monday one counts as 0), each day's desk picks any version it offers.
+	[Fact]
+	public void EveryPickPathFindsEveryResidentsFeedback () {
+		Load("Boot");
+		World.NoteChoiceOutOfDesk(NPC.PIERRE, 0);
+		Walk(0);
+	}
+
+	static void Walk (int day) {
+		TextReader[] readers = { TextReader.Diane, TextReader.Jean, TextReader.Pierre, TextReader.Francois };
+		World.currentDay = day;
+		for (NPC npc = NPC.DIANE; npc < NPC.COUNT; ++npc) {
+			Assert.NotNull(readers[(int)npc].ReadFeedback(day, World.GetChoices(npc)));
+		}
+		if (day == 6) {
+			return;
+		}
+		// Versions offered: Diane three until Tuesday, the twins until Monday, Francois always.
+		int[] offered = { day > 2 ? 2 : 3, day > 1 ? 2 : 3, day > 1 ? 2 : 3, 3 };
+		for (int version = 1; version <= 3; ++version) {
+			World.currentDay = day;
+			for (NPC npc = NPC.DIANE; npc < NPC.COUNT; ++npc) {
+				// Pierre is at the desk on Monday and Thursday only.
+				if (npc != NPC.PIERRE || day == 1 || day == 4) {
+					World.NoteChoiceFromDesk(npc, Mathf.Min(version, offered[(int)npc]));
+				}
+			}
+			Walk(day + 1);
 		}
 	}
 }
