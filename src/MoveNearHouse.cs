@@ -256,9 +256,8 @@ public class MoveNearHouse: CurrentSceneSaver
 									col.a = Mathf.Lerp( 1.0f, 0.0f, ( _cutscene_LastFadeTime - _cutsceneFadeTime ) / _cutsceneFadeTime );
 									_cutSceneFade.color = col;
 									
-									// Adding this frame's delta ends the cutscene on the last
-									// frame before the fade would overshoot.
-									if( _cutscene_LastFadeTime + Time.deltaTime >= _cutsceneFadeTime * 2.0f )
+									// The cutscene ends on the frame the fade reaches 0.
+									if( _cutscene_LastFadeTime >= _cutsceneFadeTime * 2.0f )
 									{
 										_givenAtAtLeastOne = true;
 										_cutscene = false;
@@ -456,8 +455,8 @@ public class MoveNearHouse: CurrentSceneSaver
 			_speed = Mathf.Lerp( _speed, 0.0f, (_currDec += Time.deltaTime) / stopTime );
 		}
 
-		// Velo start sound
-		if (!_playStartVeloSoundOnlyOnce && Mathf.Abs(_speed) > 0.001f)
+		// Velo start sound, again on a press after the stop sound
+		if ((!_playStartVeloSoundOnlyOnce || (_playStopVeloSoundOnlyOnce && _numberOfInput > 0)) && Mathf.Abs(_speed) > 0.001f)
 		{
 			_playStopVeloSoundOnlyOnce = false;
 			_playStartVeloSoundOnlyOnce = true;
@@ -465,7 +464,7 @@ public class MoveNearHouse: CurrentSceneSaver
 			
 			
 			
-			// Resets the coast clock so the speed RTPC starts from zero on each new start.
+			// Resets the coast clock on each new start.
 			_currDec = 0.0f;
 		}
 		
@@ -484,9 +483,9 @@ public class MoveNearHouse: CurrentSceneSaver
 			_playStopVeloSoundOnlyOnce = true;
 		}
 		
-		// The speed RTPC is the share of stopTime spent coasting, scaled to 0..100, and is forced
-		// to 0 while no drive key is held. For example, 2.5 s of a 5 s stopTime gives 50.
-		AkSoundEngine.SetRTPCValue("Velo_speed", (_currDec / stopTime * 100.0f) * (_numberOfInput != 0 ? 1.0f : 0.0f));
+		// The speed RTPC is the speed as a share of maxSpeed, scaled to 0..100. For example, 4 of
+		// a maxSpeed of 8 gives 50.
+		AkSoundEngine.SetRTPCValue("Velo_speed", Mathf.Abs(_speed) / maxSpeed * 100.0f);
 
 		float dt = _speed * Time.deltaTime;
 		Vector3 p = transform.position;

@@ -231,10 +231,8 @@ public class MoveNearHouseAutist : CurrentSceneSaver
 										// 1.0s.
 										lerpedColor.a = Mathf.Lerp(1, 0, (_cutscene_LastFadeTime - _cutsceneFadeTime)/ _cutsceneFadeTime);
 										_cutSceneFade.color = lerpedColor;
-										// Adding the coming frame's deltaTime ends the fade one
-										// frame early, so alpha never has to reach exactly 0 on
-										// its own.
-										if(_cutscene_LastFadeTime + Time.deltaTime >= 2* _cutsceneFadeTime)
+										// The cutscene ends on the frame alpha reaches 0.
+										if(_cutscene_LastFadeTime >= 2* _cutsceneFadeTime)
 										{
 											_givenAtAtLeastOne = true;
 											_cutscene = false; 
@@ -455,13 +453,13 @@ public class MoveNearHouseAutist : CurrentSceneSaver
 		else
 		{
 			// _currDec grows every frame, so the lerp factor rises to 1 after stopTime seconds and
-			// speed reaches 0. It also feeds the Velo_speed RTPC.
+			// speed reaches 0.
 			_speed = Mathf.Lerp(_speed, 0, (_currDec += Time.deltaTime)/stopTime); 
 		}
 		
 		// The move sound is posted only once per movement, until speed drops back under the 0.001
-		// threshold.
-		if(!_playStartVeloSoundOnlyOnce && (Mathf.Abs(_speed) > 0.001f))
+		// threshold or a key is pressed after the stop sound.
+		if((!_playStartVeloSoundOnlyOnce || (_playStopVeloSoundOnlyOnce && _numberOfInput > 0)) && (Mathf.Abs(_speed) > 0.001f))
 		{
 			_playStopVeloSoundOnlyOnce = false;
 			_playStartVeloSoundOnlyOnce = true;
@@ -483,9 +481,8 @@ public class MoveNearHouseAutist : CurrentSceneSaver
 			_playStopVeloSoundOnlyOnce = true;
 		}
 		
-		// The RTPC is 0 whenever no movement key is counted. Otherwise it is the elapsed
-		// deceleration as a percentage of stopTime.
-		AkSoundEngine.SetRTPCValue("Velo_speed", (_currDec  / stopTime) * 100 * (_numberOfInput != 0 ? 1f : 0f));
+		// The RTPC is the speed as a percentage of maxSpeed.
+		AkSoundEngine.SetRTPCValue("Velo_speed", Mathf.Abs(_speed) / maxSpeed * 100);
 		
 		
 		float step = _speed * Time.deltaTime;

@@ -275,9 +275,8 @@ public class MoveNearTwinsHouse : CurrentSceneSaver
 									{
 										_col.a = Mathf.Lerp( 1, 0, ( _cutscene_LastFadeTime - _cutsceneFadeTime ) / _cutsceneFadeTime );
 										_cutSceneFade.color = _col;
-										// Adding Time.deltaTime ends the fade a frame early rather
-										// than one frame past full length.
-										if( _cutscene_LastFadeTime + Time.deltaTime >= _cutsceneFadeTime * 2f )
+										// The cutscene ends on the frame alpha reaches 0.
+										if( _cutscene_LastFadeTime >= _cutsceneFadeTime * 2f )
 										{
 											_givenAtAtLeastOne = true;
 											_cutscene = false;
@@ -513,9 +512,9 @@ public class MoveNearTwinsHouse : CurrentSceneSaver
 			_speed = Mathf.Lerp(_speed, 0, (_currDec += Time.deltaTime) / stopTime);
 		}
 
-		// The move loop is posted once per start from rest; it is re-armed only when speed drops
-		// below 0.001.
-		if (_playStartVeloSoundOnlyOnce == false) {
+		// The move loop is posted once per start from rest; it is re-armed when speed drops below
+		// 0.001 or a key is pressed after the stop sound.
+		if (_playStartVeloSoundOnlyOnce == false || (_playStopVeloSoundOnlyOnce && _numberOfInput > 0)) {
 		if (Mathf.Abs (_speed) > 0.001f) {
 			_playStopVeloSoundOnlyOnce = false;
 				_playStartVeloSoundOnlyOnce = true;
@@ -537,9 +536,8 @@ public class MoveNearTwinsHouse : CurrentSceneSaver
 		}
 		
 				
-		// The RTPC is 0 whenever no drive key is held, so it reflects deceleration progress only
-		// while input is active.
-		AkSoundEngine.SetRTPCValue ("Velo_speed", _currDec / stopTime * 100 * ( _numberOfInput != 0 ? 1 : 0 ) );
+		// The RTPC is the speed as a percentage of maxSpeed.
+		AkSoundEngine.SetRTPCValue ("Velo_speed", Mathf.Abs (_speed) / maxSpeed * 100);
 		
 		float s = _speed * Time.deltaTime;
 		Vector3 pos = this.transform.position;

@@ -49,8 +49,8 @@ public class OpenWorldCamera : MonoBehaviour {
 			Road.Instance.GetFromParametric(targetParametricPositionOnRoad, out targetPoint, out dummy);
 	
 			Vector3 heading = (avatar.position - targetPoint);
-			// Height is not removed before normalising, so a height gap shortens the horizontal
-			// spacing; the altitude is then fixed separately.
+			// Height is removed before normalising; the altitude is then fixed separately.
+			heading.y = 0;
 			Vector3 horizontalHeading = heading.normalized;
 			cameraPosition = avatar.position + _distanceFromAvatar*horizontalHeading;
 			cameraPosition.y = _altitude;

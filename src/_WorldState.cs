@@ -153,6 +153,8 @@ public class WorldState : MonoBehaviour {
 			sr = new StreamReader(filePath);
 		} catch {
 			data = new WorldStateData ();
+			// Fresh choices as Awake presets them: day 0 at 1 for everyone except Jean.
+			LoadChoices ("1011" + new string('0', 24));
 			Application.LoadLevel ("OpenWorld");
 			return;
 		}

@@ -70,9 +70,16 @@ public class HouseTests : GameTest {
 		float z = Rider.position.z;
 		Player.Run(1f);
 		Assert.Equal(8f, Rider.position.z - z, 0);
+		Assert.Equal(100f, AkSoundEngine.RTPCValues["Velo_speed"]);
+		// Pressing again while coasting starts the move sound again, and the next release stops it.
+		Host.Release(KeyCode.UpArrow);
+		Player.Run(0.5f);
+		Host.Hold(KeyCode.UpArrow);
+		Player.Run(0.5f);
+		Assert.Equal(2, AkSoundEngine.PostedEvents.FindAll(e => e.Key == "Play_Velo_Move_Play").Count);
 		Host.Release(KeyCode.UpArrow);
 		Player.Run(5.1f);
-		Assert.True(Posted("Play_Velo_Stop"));
+		Assert.Equal(2, AkSoundEngine.PostedEvents.FindAll(e => e.Key == "Play_Velo_Stop").Count);
 		Assert.Equal(0f, AkSoundEngine.RTPCValues["Velo_speed"]);
 		z = Rider.position.z;
 		Player.Run(0.5f);

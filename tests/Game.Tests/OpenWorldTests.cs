@@ -211,6 +211,7 @@ public class OpenWorldTests : GameTest {
 		Assert.Equal("Desk", Application.loadedLevelName);
 		Assert.Equal(-1, data.nextHouseIndex);
 
+		World.NoteChoiceFromDesk(NPC.DIANE, 2);
 		World.currentDay = 6;
 		data.nextHouseIndex = 3;
 		Load("OpenWorld");
@@ -232,5 +233,6 @@ public class OpenWorldTests : GameTest {
 		}
 		Assert.Equal(new object[] { "OpenWorld", 0, 0 }, new object[] { Application.loadedLevelName, World.currentDay, World.data.nextHouseIndex });
 		Assert.NotNull(GameObject.Find("House" + OpenWorldManager.Instance.houses[World.data.housesOrder[0]].sceneName + "(Clone)"));
+		Assert.Equal("1011" + new string('0', 24), File.ReadAllLines(Application.persistentDataPath + "/profile0")[1]);
 	}
 }
