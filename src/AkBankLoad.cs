@@ -14,15 +14,8 @@ public class AkBankLoad : MonoBehaviour
     /// </summary>
     private void OnDisable()
     {
-        uint[] numArray = this.m_BankIDs;
-        int index = 0;
-        int length = numArray.Length;
-        while (index < length)
-        {
-            uint id = numArray[index];
+        foreach (uint id in this.m_BankIDs)
             AkSoundEngine.UnloadBank(id, System.IntPtr.Zero);
-            ++index;
-        }
     }
 
     private void Start()

@@ -15,12 +15,12 @@ public class AkBankLoadTrigger : MonoBehaviour
     /// </summary>
     private void OnTriggerEnter(Collider other)
     {
-        AkSoundEngine.LoadBank(this.bankName, new AkCallbackManager.BankCallback(this.BankCallback), (object) null, -1, out this.m_BankID);
+        AkSoundEngine.LoadBank(this.bankName, new AkCallbackManager.BankCallback(this.BankCallback), null, -1, out this.m_BankID);
     }
 
     private void OnTriggerExit(Collider other)
     {
-        AkSoundEngine.UnloadBank(this.m_BankID, IntPtr.Zero, new AkCallbackManager.BankCallback(this.BankCallback), (object) null);
+        AkSoundEngine.UnloadBank(this.m_BankID, IntPtr.Zero, new AkCallbackManager.BankCallback(this.BankCallback), null);
     }
 
     /// <summary>
