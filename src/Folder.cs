@@ -15,22 +15,22 @@ public class Folder : MonoBehaviour
 
     private void Awake()
     {
-        if ((Object) this.target == (Object) null)
+        if (this.target == null)
             this.target = this.gameObject;
         this._anim = this.target.animation;
         // Fold completion is timed by the default clip length at speed 1. Without a clip this
         // stays 0, so the listener fires on the next frame.
-        if ((Object) this._anim != (Object) null && (Object) this._anim.clip != (Object) null)
+        if (this._anim != null && this._anim.clip != null)
             this._foldDuration = this._anim.clip.length;
     }
 
     private void Start()
     {
-        if (!((Object) this._anim == (Object) null))
+        if (this._anim != null)
 		{
             return;
 		}
-        Debug.LogError((object) (this.name + ": missing animation on " + (object) this.target));
+        Debug.LogError(this.name + ": missing animation on " + this.target);
     }
 
     public void Unfold()
@@ -66,13 +66,13 @@ public class Folder : MonoBehaviour
         if (!this._folding)
             return;
         this._foldTime += Time.deltaTime;
-        if ((double) this._foldTime < (double) this._foldDuration)
+        if (this._foldTime < this._foldDuration)
             return;
         this._folding = false;
-        if (!((Object) this.foldListener != (Object) null))
+        if (this.foldListener == null)
             return;
         this.foldListener.SendMessage(this.foldListenerFunction);
         // Cleared after one message, so each later fold needs a new listener to be notified.
-        this.foldListener = (GameObject) null;
+        this.foldListener = null;
     }
 }

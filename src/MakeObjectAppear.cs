@@ -14,11 +14,11 @@ public class MakeObjectAppear : MonoBehaviour
         // State 0, 1 or 2 shows the happy, sad or angry object. Any other value, such as -1, hides
         // every assigned one.
         int stateNumber = TextReader.GetFeedback(this.npc).stateNumber;
-        if ((Object) this._happy)
+        if (this._happy)
             this._happy.SetActive(stateNumber == 0);
-        if ((Object) this._sad)
+        if (this._sad)
             this._sad.SetActive(stateNumber == 1);
-        if (!(bool) ((Object) this._angry))
+        if (!this._angry)
             return;
         this._angry.SetActive(stateNumber == 2);
     }

@@ -19,7 +19,7 @@ public class ObjectAnim : MonoBehaviour
     {
         this._current -= Time.deltaTime;
         // Plays once the countdown goes negative and then disables itself. Reset re-arms it.
-        if ((double) this._current >= 0.0 || !this._once)
+        if (this._current >= 0f || !this._once)
             return;
         foreach (AnimationState animationState in this._anim)
             animationState.speed = this._speed;
