@@ -12,16 +12,16 @@ public class MeshMorpher : MonoBehaviour
         this._targetMeshes = new Mesh[childCount];
         for (int index = 0; index < childCount; ++index) {
             // Children must be named V0 up to V(count-1).
-            GameObject gameObject = transform.FindChild ("V" + index).gameObject;
+            GameObject child = transform.FindChild ("V" + index).gameObject;
             if (index == 0) {
                 // A clone of V0 is the mesh that gets deformed, and the children only supply
                 // target shapes.
-                _morphingObj = (GameObject) Object.Instantiate (gameObject, transform.position, gameObject.transform.rotation);
+                _morphingObj = (GameObject) Object.Instantiate (child, transform.position, child.transform.rotation);
                 _morphingObj.transform.parent = transform;
                 _morphingObj.transform.localScale = Vector3.one;
             }
-            this._targetMeshes [index] = gameObject.GetComponent<MeshFilter>().mesh;
-            Object.Destroy (gameObject);
+            this._targetMeshes [index] = child.GetComponent<MeshFilter>().mesh;
+            Object.Destroy (child);
         }
         this._targetState = 1;
     }
@@ -43,9 +43,9 @@ public class MeshMorpher : MonoBehaviour
         Mesh mesh = this._morphingObj.GetComponent<MeshFilter>().mesh;
         // Only vertices present in both meshes move. Any extra vertices keep their current
         // positions.
-        int num = Mathf.Min(first.vertexCount, second.vertexCount);
+        int sharedCount = Mathf.Min(first.vertexCount, second.vertexCount);
         Vector3[] vertices = mesh.vertices;
-        for (int index = 0; index < num; ++index)
+        for (int index = 0; index < sharedCount; ++index)
             vertices[index] = Vector3.Lerp(first.vertices[index], second.vertices[index], value);
         mesh.vertices = vertices;
         // Normals are recomputed so the lighting follows the new shape.
