@@ -10,8 +10,8 @@ public class CameraRotation : MonoBehaviour
     /// <summary>
     /// Float approximations of π/2 and 2π.
     /// </summary>
-    private const float _halfPI  = 1.5707964f;
-    private const float _twicePI = 6.2831855f;
+    private const float _halfPI  = Mathf.PI / 2f;
+    private const float _twicePI = Mathf.PI * 2f;
 
     // Mandatory elements.
 	public  Transform _startTarget;

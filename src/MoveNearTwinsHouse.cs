@@ -486,12 +486,12 @@ public class MoveNearTwinsHouse : CurrentSceneSaver
 		   || Input.GetKey (KeyCode.A) || Input.GetKey (KeyCode.Q))
 		{
 			// Turn rate is π·rotateSpeed degrees per second, about 25°/s with the default 8.
-			this.transform.Rotate(0, (float)System.Math.PI * rotateSpeed * -Time.deltaTime, 0);
+			this.transform.Rotate(0, Mathf.PI * rotateSpeed * -Time.deltaTime, 0);
 		}
 		
 		if (Input.GetKey (KeyCode.RightArrow) || Input.GetKey (KeyCode.D))
 		{
-			this.transform.Rotate(0, (float)System.Math.PI * rotateSpeed * Time.deltaTime, 0);
+			this.transform.Rotate(0, Mathf.PI * rotateSpeed * Time.deltaTime, 0);
 		}
 		
 		if (_forward != 0.0f)
